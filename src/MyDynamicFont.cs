@@ -166,10 +166,9 @@ public class MyDynamicFont : MonoBehaviour
 			_OutlineDetail * 4	+ 	// outline
 			
 				shadowVertCount + 	//shadow
-				_GlowDetail *8;
+				glowVertCount;
 				
-		int 		vertexCount = _Text.Length * vertsPerCharacter
-			+ _Text.Length * glowVertCount;
+		int 		vertexCount = _Text.Length * vertsPerCharacter;
 		
 		//Create new arrays if there is a difference
 		if(vertexCount != vertices.Length)
@@ -631,12 +630,12 @@ public class MyDynamicFont : MonoBehaviour
 			switch(_Alignment)
 			{
 			case TextAlignment.Center:
-				return new Vector2(pMaxWidth, pTotalHeight);
+				return new Vector2(0, pTotalHeight);
 			case TextAlignment.Left:
-				return new Vector2(pMaxWidth, pTotalHeight);
+				return new Vector2(-pMaxWidth * 0.5F, pTotalHeight);
 
 			case TextAlignment.Right:
-				return new Vector2(pMaxWidth, pTotalHeight);
+				return new Vector2(pMaxWidth * 0.5F, pTotalHeight);
 			}
 			break;
 		case TextAnchor.LowerLeft:
