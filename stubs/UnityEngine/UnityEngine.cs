@@ -146,11 +146,13 @@ namespace UnityEngine
 	/// </summary>
 	public class Mesh : Object
 	{
-		private Vector3[] _Vertices = new Vector3[0];
-		private int[] _Triangles = new int[0];
-		private Color[] _Colors = new Color[0];
-		private Vector2[] _Uv = new Vector2[0];
-		private Vector2[] _Uv2 = new Vector2[0];
+		private Vector3[] _Vertices;
+		private int[] _Triangles;
+		private Color[] _Colors;
+		private Vector2[] _Uv;
+		private Vector2[] _Uv2;
+
+		public Mesh() { Clear(); }
 
 		public Vector3[] vertices { get { return (Vector3[])_Vertices.Clone(); } set { _Vertices = (Vector3[])value.Clone(); } }
 		public int[] triangles { get { return (int[])_Triangles.Clone(); } set { _Triangles = (int[])value.Clone(); } }
@@ -259,19 +261,17 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Component
 	{
-		private readonly Dictionary<string, IEnumerator> _Coroutines = new Dictionary<string, IEnumerator>();
-
 		public static void print(object message) { Console.WriteLine(message); }
 
-		// Finds the named IEnumerator method and runs it to its first yield; a coroutine that
-		// yields is kept until StopCoroutine. No frames pass here to run it further.
+		// Finds the named IEnumerator method and runs it to its end; no frames pass here, so its
+		// yields don't wait.
 		public void StartCoroutine(string methodName)
 		{
 			IEnumerator routine = (IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null);
-			if(routine.MoveNext())
-				_Coroutines[methodName] = routine;
+			while(routine.MoveNext()) {}
 		}
 
-		public void StopCoroutine(string methodName) { _Coroutines.Remove(methodName); }
+		// A coroutine has run to its end when StartCoroutine returns: nothing is left to stop.
+		public void StopCoroutine(string methodName) {}
 	}
 }
