@@ -79,7 +79,6 @@ public class MyDynamicFont : MonoBehaviour
 		// play mode MeshFilter.mesh gives this object its own copy.
 		if(!Application.isPlaying)
 		{			
-			DestroyImmediate(_MeshFilter.sharedMesh);
 			if(_MeshFilter.sharedMesh!=null)
 			{
 				_MeshFilter.mesh= _Mesh = (Mesh)Instantiate(_MeshFilter.sharedMesh);
@@ -182,6 +181,10 @@ public class MyDynamicFont : MonoBehaviour
 			// indices.
 			triangles 	= new int[vertices.Length *3/2];
 		}
+		// Line-break slots are not written, so a reused array is cleared first: a former glyph's
+		// vertices and triangles must not stay in such a slot.
+		System.Array.Clear(vertices, 0, vertices.Length);
+		System.Array.Clear(triangles, 0, triangles.Length);
 		
 		// Every vertex gets (100,100) in uv2, and only the four glyph corners are later given 0..1
 		// corner values. So uv2 tells glyph vertices apart from shadow, outline and glow ones.
@@ -225,6 +228,8 @@ public class MyDynamicFont : MonoBehaviour
 			{
 				isNewLine = true;
 				strLine++;
+				if(strLine == _MaxLines)
+					break;
 				cursorPosition.y -= _LineSpacing;
 				cursorPosition.x = 0;
 			}
@@ -537,8 +542,8 @@ public class MyDynamicFont : MonoBehaviour
 				
 			}
 			
-			// strLine indexes arrays of _MaxLines entries, so the text may span at most _MaxLines
-			// lines.
+			// strLine indexes arrays of _MaxLines entries, so text past the last of _MaxLines lines
+			// is not drawn.
 			charactersPerLine[strLine] ++;
 			
 			if(!isNewLine)

@@ -108,6 +108,12 @@ public class MyDynamicFontTests
 		Assert.Equal(new Vector3(-25, -11, 0), mesh.vertices[3 * 52]);
 		Assert.Equal(new Vector3(25, -11, 0), mesh.vertices[7 * 52 + 3]);
 		Assert.All(mesh.uv2[104..156], uv => Assert.Equal(Marker, uv));
+
+		// Lines past _MaxLines are not drawn.
+		mesh = Run(Text("Text=a\\nb\\nc", "MaxLines=2", "OutlineDetail=0"));
+		Assert.Equal(new Vector3(0, -11, 0), mesh.vertices[8]);
+		Assert.All(mesh.vertices[12..20], v => Assert.Equal(Vector3.zero, v));
+		Assert.All(mesh.uv2[12..20], uv => Assert.Equal(Marker, uv));
 	}
 
 	[Fact]
@@ -143,19 +149,36 @@ public class MyDynamicFontTests
 	}
 
 	[Fact]
-	public void EditMode_StartGivesANewBlankMeshAndUpdateRebuildsEveryFrame()
+	public void EditMode_StartCopiesTheFiltersMeshAndUpdateRebuildsEveryFrame()
 	{
+		MyDynamicFont original = Text("Text=Hi");
+		Mesh old = Run(original, false);
+		// A duplicated object's filter shares the original's mesh.
 		MyDynamicFont text = Text("Text=Hi");
-		Mesh old = new Mesh();
 		text.GetComponent<MeshFilter>().sharedMesh = old;
 		Mesh mesh = Run(text, false);
 
-		Assert.True(old == null);
+		Assert.False(old == null);
 		Assert.NotSame(old, mesh);
 		Assert.Equal(104, mesh.vertices.Length);
 		text._TextColor = new Color(1, 0, 0, 1);
 		text.gameObject.SendMessage("Update");
 		Assert.Equal(text._TextColor, mesh.colors[0]);
+		Assert.Equal(Color.white, old.colors[0]);
+	}
+
+	[Fact]
+	public void EditMode_ALineBreakInAFormerGlyphsSlotLeavesNothingOfIt()
+	{
+		MyDynamicFont text = Text("Text=Hi!", "Anchor=MiddleCenter");
+		Run(text, false);
+		text._Text = "H\\n!";
+		text.gameObject.SendMessage("Update");
+		text.gameObject.SendMessage("Update");
+
+		Mesh fresh = Run(Text("Text=H\\n!", "Anchor=MiddleCenter"), false);
+		Assert.Equal(fresh.vertices, text.GetComponent<MeshFilter>().sharedMesh.vertices);
+		Assert.Equal(fresh.triangles, text.GetComponent<MeshFilter>().sharedMesh.triangles);
 	}
 
 	[Fact]
