@@ -125,9 +125,9 @@ public class MyDynamicFont : MonoBehaviour
 		// Literal backslash-n sequences in _Text become this single marker character, which starts
 		// a new line. The replacement is written back into _Text, so running it again changes
 		// nothing.
-		char cariageReturnCharacter = (char) 0xA7;
+		char lineBreakCharacter = (char) 0xA7;
 		
-		_Text = _Text.Replace("\\n", cariageReturnCharacter.ToString() );
+		_Text = _Text.Replace("\\n", lineBreakCharacter.ToString() );
 		
 		//Detail clamp
 		if(_OutlineDetail <0)
@@ -224,7 +224,7 @@ public class MyDynamicFont : MonoBehaviour
 			// A line break still takes a full vertex slot and is counted on the new line, so the
 			// alignment pass, which walks slots in character order, stays in step. No vertices or
 			// triangles are written for it.
-			if(_Text[i] == cariageReturnCharacter)
+			if(_Text[i] == lineBreakCharacter)
 			{
 				isNewLine = true;
 				strLine++;
@@ -237,7 +237,7 @@ public class MyDynamicFont : MonoBehaviour
 			CharacterInfo info;
 			// The line-break marker is not expected in the font, so only other missing characters
 			// are warned about.
-			if(  !_Font.GetCharacterInfo(_Text[i], out info) && _Text[i] != cariageReturnCharacter)
+			if(  !_Font.GetCharacterInfo(_Text[i], out info) && _Text[i] != lineBreakCharacter)
 			{
 				Debug.LogWarning("char " + _Text[i]  +" not found");
 			}
