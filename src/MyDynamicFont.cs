@@ -468,7 +468,7 @@ public class MyDynamicFont : MonoBehaviour
 				}
 				
 	
-				//Vertices must appear in a clockwise order outline should port render back first natural order;
+				//Vertices must appear in a clockwise order; the glyph comes after the background in the index buffer.
 				int triCounter = (i * 6 ) + backgroundTrisCounter;
 				triangles[triCounter]	= vertCount;		// v1	
 				triangles[triCounter+1]	= vertCount+1;	// v2
